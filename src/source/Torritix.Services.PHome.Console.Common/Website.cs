@@ -101,7 +101,7 @@ namespace Torritix.Services.PHome.Console.Common
                     Microsoft.Web.Administration.Application application = site.Applications[applicationPath];
                     if (application != null)
                     {
-                        doesApplicationExists = true; ;
+                        doesApplicationExists = true;
                     }
                 }
             }
